@@ -1,0 +1,7 @@
+public class VideoPlayerHolder : Singleton<VideoPlayerHolder>
+{
+    private void Awake()
+    {
+        instance = this;
+    }
+}
