@@ -269,7 +269,7 @@ public partial class CreditsUi : MonoBehaviour
         if (_creditsCastNames == null || _creditsCastNames.Count == 0)
         {
             _postCastRect.anchoredPosition = Vector2.zero;
-            _cast.gameObject.SetActive(false);
+            _cast.SetActive(false);
             return;
         }
 
@@ -430,7 +430,7 @@ public partial class CreditsUi : MonoBehaviour
         // scroll again.
         _countingDown = !string.IsNullOrWhiteSpace(text);
         _creditsScroll.gameObject.SetActive(!_countingDown);
-        _nextGameCountdownHolder.gameObject.SetActive(_countingDown);
+        _nextGameCountdownHolder.SetActive(_countingDown);
         if (_countingDown)
         {
             // Alpha is set back to full only when a countdown starts. PlayTransitionVideoPlayer
