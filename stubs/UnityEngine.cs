@@ -192,8 +192,7 @@ namespace UnityEngine
                 _awake = true;
                 Send("Awake");
             }
-            if (_live)
-                Send("OnEnable");
+            Send("OnEnable");
         }
 
         private void Send(string message)
